@@ -1,0 +1,36 @@
+using UnityEngine;
+
+[System.Serializable]
+public class togglebtngenstate : MonoBehaviour {
+	
+	private UIStateToggleBtn tgl;
+	private LevelMusicManager lmm;
+	private GameObject asq;
+	
+	public string audioPref;
+	
+	public virtual void Start () {
+		tgl = GetComponent("UIStateToggleBtn") as UIStateToggleBtn;
+		asq = GameObject.Find("Persistent");
+		if (asq != null) {
+			lmm = asq.GetComponent("LevelMusicManager") as LevelMusicManager;
+		}
+	}
+	
+	public virtual void OnBecameVisible() {
+		tgl.SetToggleState(PlayerPrefs.GetInt(audioPref,0));
+	}
+	
+	public virtual void MuteAudio() {
+		PlayerPrefs.SetInt(audioPref,tgl.StateNum);
+		if (audioPref == "bgmMute") {
+			if (asq != null) {
+				if (PlayerPrefs.GetInt("bgmMute",0) == 0) {
+					lmm.PlayMenuMusic();
+				} else {
+					lmm.Stop();
+				}
+			}
+		}
+	}
+}
