@@ -209,7 +209,7 @@ public class scrHungryMonsterGM : MonoBehaviour {
             pcsAchievement.TriggerSequence();
             scoreKeeper.SetAchievement(thisKey);
         }
-        PlayerPrefs.SetInt(bonus_keys[idx], PlayerPrefs.GetInt(bonus_keys[idx], 0) + 1);
+        PlayerPrefs.SetInt(thisKey, PlayerPrefs.GetInt(thisKey, 0) + 1);
     }
 
     private void DropBonus(int idx)

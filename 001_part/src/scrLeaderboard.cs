@@ -591,7 +591,7 @@ public class scrLeaderboard : MonoBehaviour
 			
 		}
 		
-		PlayerPrefs.SetInt(s + ".played", 0);
+		PlayerPrefs.SetInt(s + ".hasplayed", 0);
 		
 	}
 	

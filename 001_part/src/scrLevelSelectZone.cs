@@ -146,7 +146,7 @@ public class scrLevelSelectZone : MonoBehaviour
 		iGoldIcecreams = ldata.iGoldIcecreams;
 		
       string sPlayerPrefKey = "score.";
-      if (l < 10)
+      if (l + 1 < 10)
 				sPlayerPrefKey += "0";
 			sPlayerPrefKey += "" + (l + 1);
 		labelEndlessScore.Text = PlayerPrefs.GetString(sPlayerPrefKey + ".0.1.name", "aaa");

@@ -8,6 +8,7 @@ public class scrMenuCameraControl : MonoBehaviour
 	
 	protected float		scrollOffset;
 	protected float		scrollTimer;
+	protected int		scrollTarget;
 	
 	// Use this for initialization
 	void Start ()
@@ -18,16 +19,23 @@ public class scrMenuCameraControl : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-
+		if (scrollTimer > 0)
+		{
+			scrollOffset = Mathf.Min(Time.deltaTime / scrollTimer, 1);
+			scrollCamera.transform.position = Vector3.Lerp(scrollCamera.transform.position, scrollVectors[scrollTarget], scrollOffset);
+			scrollTimer -= Time.deltaTime;
+		}
 	}
 	
 	public void ScrollCameraUp()
 	{
 		scrollTimer = scrollTimes[0];
+		scrollTarget = 0;
 	}
 	
 	public void ScrollCameraDown()
 	{
 		scrollTimer = scrollTimes[1];
+		scrollTarget = 1;
 	}
 }

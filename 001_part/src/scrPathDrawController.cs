@@ -206,6 +206,7 @@ public class scrPathDrawController : MonoBehaviour
 				}
 				if (latchedTouches[fingerId] == 1) {
 					recordedTouches[fingerId] = new ArrayList();
+					lastFingerId = fingerId;
 					AddPathPoint(pos, phase, fingerId, hitForPick.transform);
 				} else {
 // not using this feature right now!
@@ -302,6 +303,9 @@ public class scrPathDrawController : MonoBehaviour
 	void FixedUpdate() {
 		if (!sTK.b_paused) {
 			ProcessTouches();
+			if (lastFingerId != -1) {
+				MoveAlongPath(lastFingerId);
+			}
 		}
 	}
 	

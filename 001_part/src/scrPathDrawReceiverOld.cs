@@ -150,6 +150,9 @@ public class scrPathDrawReceiverOld : MonoBehaviour {
 			rt.finger = finger;
 			rt.phase = phase;
 			rt.tapCount = 1;
+			if (recordedTouches.Count == 0) {
+				newPath = true;
+			}
 			recordedTouches.Add(rt);
 			lastPathPoint = rt.pos;
 		}
@@ -210,6 +213,10 @@ public class scrPathDrawReceiverOld : MonoBehaviour {
 			transform.rotation = Quaternion.Slerp(transform.rotation, 
 							Quaternion.LookRotation(targetDir), sTK.f_deltaTime*smooth);
 		}
+	}
+	
+	void FixedUpdate() {
+		MoveAlongPath();
 	}
 	
 	void ResetTarget(Vector3 pos) {		

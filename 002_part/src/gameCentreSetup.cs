@@ -17,7 +17,7 @@ public class gameCentreSetup : MonoBehaviour {
 
 	public virtual void ShowLeaderboard() {
 		if (GameCenterBinding.isGameCenterAvailable()) {
-			GameCenterBinding.showLeaderboardWithTimeScopeAndCategory(GameCenterLeaderboardTimeScope.AllTime, "rainbows");
+			GameCenterBinding.showLeaderboardWithTimeScopeAndCategory(GameCenterLeaderboardTimeScope.AllTime, "rainbows_all");
 		}
 	}
 }
