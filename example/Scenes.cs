@@ -111,6 +111,7 @@ public static class Scenes
 	static void MainMenu()
 	{
 		Camera cam = MainCamera();
+		Add<scrTimeKeeper>("TimeKeeper").b_autoStart = true;
 		UIPanelManager menu = Add<UIPanelManager>("MenuManager");
 		UIPanel main = Panel(menu, "MainPanel"), options = Panel(menu, "OptionsPanel"), credits = Panel(menu, "CreditsPanel");
 		UIPanelManager logo = Add<UIPanelManager>("LogoManager");
@@ -177,6 +178,7 @@ public static class Scenes
 	static void LevelSelect()
 	{
 		MainCamera();
+		Add<scrTimeKeeper>("TimeKeeper").b_autoStart = true;
 		scrLevelSelectZone zone = Add<scrLevelSelectZone>("LevelSelect");
 		zone.mdelay = 1;
 		UIPanelManager window = Add<UIPanelManager>("WindowManager");
