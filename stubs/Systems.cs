@@ -115,7 +115,7 @@ namespace UnityEngine
 		public Vector3 point;
 		public float distance;
 		public Collider collider;
-		public Transform transform => collider.transform;
+		public Transform transform => collider == null ? null : collider.transform;
 	}
 
 	public class Collider : Component

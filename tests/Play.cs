@@ -30,6 +30,14 @@ static class Play
 		return Get<scrHungryMonsterGM>("GM");
 	}
 
+	/// <summary>Loads and starts another game, keeping what is saved.</summary>
+	public static scrHungryMonsterGM Next(int scene = 3)
+	{
+		Application.LoadLevel(scene);
+		Do("wait 0.1", "press TimeKeeper StartGame");
+		return Get<scrHungryMonsterGM>("GM");
+	}
+
 	public static void Do(params string[] lines)
 	{
 		foreach (string line in lines) Program.Run(line);
