@@ -136,7 +136,6 @@ namespace UnityEngine
 		public Renderer renderer => gameObject.renderer;
 		public Rigidbody rigidbody => gameObject.rigidbody;
 		public Camera camera => gameObject.camera;
-		public string tag => gameObject.tag;
 		public Component GetComponent(string type) { return gameObject.GetComponent(type); }
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
@@ -175,8 +174,6 @@ namespace UnityEngine
 			get { return _parent == null ? localPosition : _parent.position + localPosition; }
 			set { localPosition = _parent == null ? value : value - _parent.position; }
 		}
-		public int childCount => children.Count;
-		public Transform GetChild(int i) { return children[i]; }
 		public void Translate(Vector3 v) { position += rotation * v; }
 		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 	}

@@ -94,7 +94,6 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) { Values[key] = value; }
 		public static void SetFloat(string key, float value) { Values[key] = value; }
 		public static void SetString(string key, string value) { Values[key] = value; }
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 		public static void DeleteAll() { values = new Dictionary<string, object>(); }
 		internal static void Forget() { values = null; }
 		public static void Save()
@@ -250,8 +249,5 @@ namespace UnityEngine
 		public string text;
 	}
 
-	public class GUIText : Behaviour
-	{
-		public string text;
-	}
+	public class GUIText : Behaviour { }
 }

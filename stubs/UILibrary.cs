@@ -8,7 +8,6 @@ public class SpriteRoot : MonoBehaviour
 {
 	public bool hidden;
 	public virtual void Hide(bool tf) { hidden = tf; }
-	public bool IsHidden() { return hidden; }
 	public void Delete() { hidden = true; }
 }
 

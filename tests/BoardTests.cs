@@ -4,8 +4,6 @@ using Xunit;
 
 public class BoardTests
 {
-	static scrTimeKeeper Clock => Play.Get<scrTimeKeeper>("TimeKeeper");
-	static scrLeaderboard Board => Play.Get<scrLeaderboard>("Leaderboard");
 
 	static void LoseAllIcecreams(scrHungryMonsterGM gm)
 	{
@@ -99,7 +97,7 @@ public class BoardTests
 		Assert.Equal(2, PlayerPrefs.GetInt("stat.maxMultiplier", 0));
 		gm = Play.Next(4);
 		gm.SendMessage("GameOver");
-		Board.i_lives = 2;
+		Play.Board.i_lives = 2;
 		Play.Do("press Leaderboard BeginBoard");
 		Assert.Equal(2, PlayerPrefs.GetInt("gold.01.icecream", 0));
 		Assert.False(Play.Get<PackedSprite>("GoldIcecream1").hidden);
@@ -136,8 +134,8 @@ public class BoardTests
 		Assert.Equal(0, Play.Field(gm, "score"));
 		Assert.Equal(3, Play.Field(gm, "lives"));
 		Assert.Empty(Play.Monsters());
-		Assert.True(Clock.b_paused);
-		Assert.Equal(0, Clock.f_time);
+		Assert.True(Play.Clock.b_paused);
+		Assert.Equal(0, Play.Clock.f_time);
 		Assert.Equal("0", Play.Text("Rainbows"));
 		Play.Do("press TimeKeeper StartGame", "wait 1");
 		Assert.NotEmpty(Play.Monsters());

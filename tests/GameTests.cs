@@ -4,14 +4,12 @@ using Xunit;
 
 public class GameTests
 {
-	static scrTimeKeeper Clock => Play.Get<scrTimeKeeper>("TimeKeeper");
-	static scrLeaderboard Board => Play.Get<scrLeaderboard>("Leaderboard");
 	static int Score(scrHungryMonsterGM gm) { return Play.Field(gm, "score"); }
 
 	static void RunUntilGameOver(int seconds)
 	{
-		for (int i = 0; i < seconds && !Clock.b_gameOver; i++) Play.Do("wait 1");
-		Assert.True(Clock.b_gameOver);
+		for (int i = 0; i < seconds && !Play.Clock.b_gameOver; i++) Play.Do("wait 1");
+		Assert.True(Play.Clock.b_gameOver);
 	}
 
 	[Fact]
@@ -71,7 +69,7 @@ public class GameTests
 		Assert.Empty(Play.Monsters());
 		int gold = new[] { "Life0", "Life1", "Life2" }.Count(Play.Shown);
 		Assert.Equal(new[] { "Imperfect Win", "Ambushed!", "Oh So Close!!", "Flawless Victory!!!" }[gold], Play.Text("WinText"));
-		Assert.Equal(gold, Board.i_lives);
+		Assert.Equal(gold, Play.Board.i_lives);
 	}
 
 	[Theory]
@@ -87,7 +85,7 @@ public class GameTests
 		Play.Do("wait 3");
 		Assert.False(m.alive);
 		Assert.True(Score(gm) > 0);
-		Assert.Equal(1, Board.i_monsterCount[m.colourIndex]);
+		Assert.Equal(1, Play.Board.i_monsterCount[m.colourIndex]);
 	}
 
 	[Fact]
@@ -102,14 +100,14 @@ public class GameTests
 		Assert.Equal(held.colourIndex, portal.blocked);
 		Assert.False(held.gameObject.active);
 		Assert.True(portal.blockSmoke.emit);
-		float blockedAt = Clock.f_time;
+		float blockedAt = Play.Clock.f_time;
 		scrMonsterBehaviour spat = Play.Walker();
 		spat.FlickToCorner(corner);
 		for (int i = 0; i < 400 && spat.inAir != 0; i++) Play.Do("wait 0.02");
 		Assert.Equal(0, spat.inAir);
 		Assert.Equal(portal.spitDir, spat.runDir);
 		Assert.False(held.gameObject.active);
-		Play.Do("wait " + (5.1f - Play.Get<scrTimeKeeper>("TimeKeeper").f_time + blockedAt));
+		Play.Do("wait " + (5.1f - Play.Clock.f_time + blockedAt));
 		Assert.True(held.gameObject.active);
 		Assert.Equal(-1, portal.blocked);
 		Assert.Equal(portal.spitDir, held.runDir);
@@ -142,18 +140,18 @@ public class GameTests
 		Assert.Equal(1 + 4 + 9, Score(gm));
 		gm.ResetMultiplier();
 		foreach (int c in new[] { 1, 2, 3, 0 }) gm.MonsterAccepted(c);
-		Assert.Equal(1, Board.i_rainbowCount[0]);
+		Assert.Equal(1, Play.Board.i_rainbowCount[0]);
 		Assert.Equal(1, Play.Field(gm, "rainbows"));
 		Assert.Equal("SINGLE RAINBOW", Play.Text("MessageFloater(Clone)"));
 		gm.ResetMultiplier();
 		foreach (int c in new[] { 2, 2, 1, 1, 0, 0, 3, 3 }) gm.MonsterAccepted(c);
-		Assert.Equal(1, Board.i_rainbowCount[1]);
+		Assert.Equal(1, Play.Board.i_rainbowCount[1]);
 		Assert.Equal(1 + 10, Play.Field(gm, "rainbows"));
 		Assert.True(Play.Shown("RainbowBonus"));
 		gm.ResetMultiplier();
 		foreach (int c in new[] { 3, 3, 3, 3, 3, 3 }) gm.MonsterAccepted(c);
 		Assert.True(Play.Shown("SixPackBonus"));
-		Assert.Equal(6, Board.i_maxMultiplier);
+		Assert.Equal(6, Play.Board.i_maxMultiplier);
 	}
 
 	[Fact]
@@ -161,11 +159,11 @@ public class GameTests
 	{
 		scrHungryMonsterGM gm = Play.Game();
 		foreach (int c in new[] { 0, 1, 3, 2, 0, 0, 1, 2, 2, 3, 3, 0, 0 }) gm.MonsterAccepted(c);
-		Assert.Equal(0, Board.i_rainbowCount.Sum());
+		Assert.Equal(0, Play.Board.i_rainbowCount.Sum());
 		Assert.False(Play.Shown("RainbowBonus"));
 		gm.ResetMultiplier();
 		foreach (int c in new[] { 0, 0, 0, 1, 1, 1, 2, 2, 2, 3, 3, 3 }) gm.MonsterAccepted(c);
-		Assert.Equal(1, Board.i_rainbowCount[2]);
+		Assert.Equal(1, Play.Board.i_rainbowCount[2]);
 	}
 
 	static scrDraggableBonusBehaviour DragBonus(int kind)
@@ -185,7 +183,7 @@ public class GameTests
 		DragBonus(1);
 		Assert.Equal("boombox", Play.Playing);
 		Assert.True(GameObject.Find("MusicParticlesLeft").GetComponent<ParticleEmitter>().emit);
-		Assert.True(Board.i_bonusCount[3] > 0);
+		Assert.True(Play.Board.i_bonusCount[3] > 0);
 		Play.Do("wait 10.1");
 		Assert.Equal("level", Play.Playing);
 		Play.Walker();
@@ -212,7 +210,7 @@ public class GameTests
 		scrMonsterBehaviour[] sucked = Play.Monsters().Where(m => m.autoSuck).ToArray();
 		Assert.NotEmpty(sucked);
 		Assert.Single(sucked.Select(m => m.colourIndex).Distinct());
-		Assert.Equal(sucked.Length, Board.i_bonusCount[0]);
+		Assert.Equal(sucked.Length, Play.Board.i_bonusCount[0]);
 		for (int i = 0; i < 400 && sucked.Any(m => m.alive); i++) Play.Do("wait 0.02");
 		Assert.All(sucked, m => Assert.False(m.alive));
 		Play.Do("wait 2");

@@ -92,6 +92,8 @@ static class Play
 		}
 	}
 
+	public static scrTimeKeeper Clock => Get<scrTimeKeeper>("TimeKeeper");
+	public static scrLeaderboard Board => Get<scrLeaderboard>("Leaderboard");
 	public static scrAudioSequencer Music => Get<scrAudioSequencer>("Persistent");
 	public static string Playing => Music.music.isPlaying ? Music.music.clip.name : "silent";
 }

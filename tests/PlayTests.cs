@@ -4,7 +4,6 @@ using Xunit;
 
 public class PlayTests
 {
-	static scrTimeKeeper Clock => Play.Get<scrTimeKeeper>("TimeKeeper");
 
 	[Fact]
 	public void PauseFreezesTimeAndMonstersAndResumes()
@@ -14,19 +13,19 @@ public class PlayTests
 		scrMonsterBehaviour m = Play.Monsters().First();
 		Play.Do("press TimeKeeper Pause");
 		Vector3 at = m.transform.position;
-		float t = Clock.f_time;
+		float t = Play.Clock.f_time;
 		Assert.True(m.GetComponent<PackedSprite>().paused);
 		Assert.True(Play.Shown("PausePanel"));
 		Assert.Equal("theme", Play.Playing);
 		Play.Do("wait 1");
 		Assert.Equal(at, m.transform.position);
-		Assert.Equal(t, Clock.f_time);
+		Assert.Equal(t, Play.Clock.f_time);
 		Play.Do("press TimeKeeper Pause", "wait 0.5");
 		Assert.False(m.GetComponent<PackedSprite>().paused);
 		Assert.False(Play.Shown("PausePanel"));
 		Assert.Equal("level", Play.Playing);
 		Assert.NotEqual(at, m.transform.position);
-		Assert.True(Clock.f_time > t);
+		Assert.True(Play.Clock.f_time > t);
 	}
 
 	[Fact]
@@ -34,7 +33,7 @@ public class PlayTests
 	{
 		Play.Scene(3, "android");
 		Play.Do("press TimeKeeper StartGame", "key Escape");
-		Assert.True(Clock.b_paused);
+		Assert.True(Play.Clock.b_paused);
 		Play.Do("wait 1", "key Escape");
 		Assert.Equal(3, Application.loadedLevel);
 		Play.Do("wait 2.1", "key Escape");
@@ -46,7 +45,7 @@ public class PlayTests
 		Assert.True(Host.quitRequested);
 		Play.Scene(3);
 		Play.Do("press TimeKeeper StartGame", "key Escape");
-		Assert.False(Clock.b_paused);
+		Assert.False(Play.Clock.b_paused);
 	}
 
 	[Fact]
