@@ -233,7 +233,7 @@ namespace UnityEngine
 
 		public static IEnumerable<Behaviour> Behaviours()
 		{
-			return objects.ToArray().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Behaviour>()).ToList();
+			return ActiveObjects().SelectMany(g => g.components.OfType<Behaviour>()).ToList();
 		}
 
 		/// <summary>One frame: physics step and trigger stays, Start, Update, LateUpdate, then destroys and a scene load.</summary>
@@ -322,23 +322,30 @@ namespace UnityEngine
 			var map = new Dictionary<Object, Object>();
 			GameObject copy = CopyTree(original, null, map);
 			foreach (Component c in map.Values.OfType<Component>())
-				for (Type t = c.GetType(); t != typeof(Component); t = t.BaseType)
-					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				foreach (FieldInfo f in Fields(c.GetType()))
+				{
+					object v = f.GetValue(c);
+					if (v is Object ov && map.TryGetValue(ov, out Object nv)) f.SetValue(c, nv);
+					else if (v is Array a && typeof(Object).IsAssignableFrom(a.GetType().GetElementType()))
 					{
-						object v = f.GetValue(c);
-						if (v is Object ov && map.TryGetValue(ov, out Object nv)) f.SetValue(c, nv);
-						else if (v is Array a && typeof(Object).IsAssignableFrom(a.GetType().GetElementType()))
-						{
-							Array na = (Array)a.Clone();
-							for (int i = 0; i < na.Length; i++)
-								if (na.GetValue(i) is Object e && map.TryGetValue(e, out Object ne)) na.SetValue(ne, i);
-							f.SetValue(c, na);
-						}
+						Array na = (Array)a.Clone();
+						for (int i = 0; i < na.Length; i++)
+							if (na.GetValue(i) is Object e && map.TryGetValue(e, out Object ne)) na.SetValue(ne, i);
+						f.SetValue(c, na);
 					}
+				}
 			copy.transform.position = original.transform.position;
 			copy.transform.rotation = original.transform.rotation;
 			if (copy.activeInHierarchy) foreach (GameObject g in map.Values.OfType<GameObject>()) Activated(g);
 			return copy;
+		}
+
+		/// <summary>The instance fields of a component's own classes, below Component.</summary>
+		static IEnumerable<FieldInfo> Fields(Type type)
+		{
+			for (Type t = type; t != typeof(Component); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					yield return f;
 		}
 
 		static GameObject CopyTree(GameObject original, GameObject parent, Dictionary<Object, Object> map)
@@ -351,9 +358,8 @@ namespace UnityEngine
 			{
 				if (c is Transform) continue;
 				Component n = (Component)Activator.CreateInstance(c.GetType());
-				for (Type t = c.GetType(); t != typeof(Component); t = t.BaseType)
-					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-						f.SetValue(n, f.GetValue(c));
+				foreach (FieldInfo f in Fields(c.GetType()))
+					f.SetValue(n, f.GetValue(c));
 				if (n is Behaviour b) { b.awoken = false; b.started = false; }
 				if (n is Renderer r) r.material = new Material { color = r.material.color };
 				n.gameObject = copy;
