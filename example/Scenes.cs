@@ -137,6 +137,9 @@ public static class Scenes
 		btnGeneralShow info = Add<btnGeneralShow>("InfoButton", m);
 		info.hide = new[] { logoPanel.gameObject };
 		info.show = new[] { help };
+		btnGeneralShow helpBack = Add<btnGeneralShow>("HelpBack", help);
+		helpBack.hide = new[] { help };
+		helpBack.show = new[] { logoPanel.gameObject };
 		scrPanelControl optionsIn = Control("OptionsButton", m, new UIPanelManager[0], new[] { menu }, new[] { options });
 		optionsIn.children = new[] { Control("LogoOut", m, new[] { logo }) };
 		btnPanelControl creditsIn = Button("CreditsButton", m, new UIPanelManager[0], new[] { menu }, new[] { credits });
@@ -147,12 +150,14 @@ public static class Scenes
 		Add<btnBlowfish>("StudioButton", c);
 		Add<btnDalvaNo>("MusicButton", c);
 		Add<btnTorveRex>("PublisherButton", c);
-		Button("CreditsBack", c, new UIPanelManager[0], new[] { menu }, new[] { main });
+		btnPanelControl creditsBack = Button("CreditsBack", c, new UIPanelManager[0], new[] { menu }, new[] { main });
+		creditsBack.children = new[] { Button("CreditsLogoIn", c, new UIPanelManager[0], new[] { logo }, new[] { logoPanel }) };
 
 		GameObject o = options.gameObject;
 		Label("Options", o, "Options");
-		Control("OptionsBack", o, new UIPanelManager[0], new[] { menu }, new[] { main });
-		UIPanelManager confirm = Add<UIPanelManager>("ConfirmManager", o);
+		scrPanelControl optionsBack = Control("OptionsBack", o, new UIPanelManager[0], new[] { menu }, new[] { main });
+		optionsBack.children = new[] { Control("LogoIn", o, new UIPanelManager[0], new[] { logo }, new[] { logoPanel }) };
+		UIPanelManager confirm = Add<UIPanelManager>("ConfirmManager");
 		UIPanel sure = Panel(confirm, "AreYouSurePanel");
 		Label("AreYouSure", sure.gameObject, "Reset all scores?");
 		btnResetScores reset = Add<btnResetScores>("ResetScores", o);
@@ -259,7 +264,9 @@ public static class Scenes
 		UIPanel startPanel = Panel(start, "StartPanel");
 		start.BringIn(startPanel);
 		Label("TapToStart", startPanel.gameObject, "Tap to start");
-		tk.pcsGameStart = Sequence("GameStartSequence", hud, new[] { 0.5f }, Control("StartOut", hud, new[] { start }));
+		scrPanelControl startOut = Control("StartOut", hud, new[] { start });
+		startOut.hideSpinner = true;
+		tk.pcsGameStart = Sequence("GameStartSequence", hud, new[] { 0.5f }, startOut);
 		UIPanelManager pause = Add<UIPanelManager>("PauseManager");
 		UIPanel pausePanel = Panel(pause, "PausePanel");
 		Label("Paused", pausePanel.gameObject, "Paused");

@@ -7,6 +7,7 @@ public class AudioTests
 	public void MusicPlayerSwitchesAndKeepsTheLevelPitch()
 	{
 		Play.Boot();
+		Assert.Equal("theme", Play.Playing);
 		scrAudioSequencer m = Play.Music;
 		m.PlayLevelMusic();
 		m.SetLevelPitch(1.2f);

@@ -112,12 +112,14 @@ public class BoardTests
 		PlayerPrefs.SetInt("gold.01.hasplayed", 1);
 		PlayerPrefs.SetInt("gold.03.monster", 5);
 		PlayerPrefs.SetInt("bonus_ghost", 4);
+		PlayerPrefs.SetInt("trophy_3goldicecreams.03", 1);
 		Play.Do("press Leaderboard ResetSavedStats", "press GM ResetAchievements");
 		Assert.Equal(0, PlayerPrefs.GetInt("score.01.0.1.score", -1));
 		Assert.Equal("AAA", PlayerPrefs.GetString("score.01.0.1.name", ""));
 		Assert.Equal(0, PlayerPrefs.GetInt("stat.maxMultiplier", -1));
 		Assert.Equal(0, PlayerPrefs.GetInt("gold.03.monster", -1));
 		Assert.Equal(0, PlayerPrefs.GetInt("bonus_ghost", -1));
+		Assert.Equal(0, PlayerPrefs.GetInt("trophy_3goldicecreams.03", -1));
 		Application.LoadLevel(2);
 		Play.Do("wait 0.1");
 		Assert.True(Play.Shown("New1"));
@@ -133,6 +135,7 @@ public class BoardTests
 		Play.Do("press GM Restart", "wait 0.1");
 		Assert.Equal(0, Play.Field(gm, "score"));
 		Assert.Equal(3, Play.Field(gm, "lives"));
+		Assert.True(Play.Shown("Life2"));
 		Assert.Empty(Play.Monsters());
 		Assert.True(Play.Clock.b_paused);
 		Assert.Equal(0, Play.Clock.f_time);

@@ -108,20 +108,31 @@ public class MenuTests
 	public void OptionsSaveResetAndRestoreTheVolumes()
 	{
 		Menu();
-		Play.Do("press OptionsButton DoPanelControl", "set MusicSlider 0.8", "set SfxSlider 0.2", "press ResetScores SetVolumes");
+		PlayerPrefs.SetInt("musicVol", 7);
+		PlayerPrefs.SetInt("score.02.1.10.score", 5);
+		PlayerPrefs.SetInt("gold.03.hasplayed", 1);
+		Play.Do("press OptionsButton DoPanelControl");
+		Assert.False(Play.Shown("AreYouSurePanel"));
+		Assert.Equal(0.7f, Play.Get<UISlider>("MusicSlider").Value);
+		Assert.Equal(0.6f, Play.Get<UISlider>("SfxSlider").Value);
+		Play.Do("set MusicSlider 0.8", "set SfxSlider 0.2", "press ResetScores SetVolumes");
 		Assert.Equal(8, PlayerPrefs.GetInt("musicVol", 0));
 		Assert.Equal(2, PlayerPrefs.GetInt("sfxVol", 0));
 		Play.Do("press ResetScores AreYouSureReset");
 		Assert.True(Play.Shown("AreYouSurePanel"));
 		Play.Do("press ResetScores DontResetScores");
 		Assert.False(Play.Shown("AreYouSurePanel"));
-		Assert.Equal(3, PlayerPrefs.GetInt("musicVol", 0));
+		Assert.Equal(7, PlayerPrefs.GetInt("musicVol", 0));
 		Assert.Equal(6, PlayerPrefs.GetInt("sfxVol", 0));
+		Assert.Equal(5, PlayerPrefs.GetInt("score.02.1.10.score", 0));
 		Play.Do("press ResetScores SetVolumes", "press ResetScores AreYouSureReset", "press ResetScores ResetScores");
 		Assert.False(Play.Shown("AreYouSurePanel"));
 		Assert.Equal(3, PlayerPrefs.GetInt("musicVol", 0));
 		Assert.Equal(1000f, PlayerPrefs.GetFloat("03_time", 0));
 		Assert.Equal(1000, PlayerPrefs.GetInt("01_moves", 0));
+		Assert.Equal(0, PlayerPrefs.GetInt("score.02.1.10.score", -1));
+		Assert.Equal("AAA", PlayerPrefs.GetString("score.02.1.10.name", ""));
+		Assert.Equal(0, PlayerPrefs.GetInt("gold.03.hasplayed", -1));
 	}
 
 	[Fact]

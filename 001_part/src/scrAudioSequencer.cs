@@ -23,6 +23,11 @@ public class scrAudioSequencer : MonoBehaviour
 		DontDestroyOnLoad(gameObject);
 	}
 	
+	void Start ()
+	{
+		PlayThemeMusic();
+	}
+	
 	private void Play(AudioClip clip, float pitch)
 	{
 		music.Stop();

@@ -185,6 +185,11 @@ public class scrHungryMonsterGM : MonoBehaviour {
         {
             PlayerPrefs.SetInt(s, 0);
         }
+        for (int i = 1; i < 4; i++)
+        {
+            PlayerPrefs.SetInt(bonus_keys[trophy_3goldicecreams]+".0"+i, 0);
+            PlayerPrefs.SetInt(bonus_keys[bonus_goldMonster]+".0"+i, 0);
+        }
     }
 
     private void IncrementAndCheckAchievement(int idx)
@@ -333,6 +338,10 @@ public class scrHungryMonsterGM : MonoBehaviour {
         {
             lives = sprLives.Length;
             goldLives = 0;
+            foreach (GameObject g in sprLives)
+            {
+                g.SetActiveRecursively(true);
+            }
         }
         else
         {            

@@ -47,6 +47,21 @@ public class btnResetScores : MonoBehaviour {
 				PlayerPrefs.SetInt(lvl+"_spins", 1000);
 				PlayerPrefs.SetInt(lvl+"_impossible", 1000);
 				PlayerPrefs.SetInt(lvl+"_challenge", 1000);
+				
+				for (int t = 0; t < 2; t++) {
+					for (int r = 1; r <= 10; r++) {
+						var row = "score."+lvl+"."+t+"."+r;
+						PlayerPrefs.SetInt(row+".score", 0);
+						PlayerPrefs.SetString(row+".name", "AAA");
+						PlayerPrefs.SetInt(row+".wave", 0);
+						if (t == 1) {
+							PlayerPrefs.SetInt(row+".icecreams", 0);
+						}
+					}
+				}
+				PlayerPrefs.SetInt("gold."+lvl+".icecream", 0);
+				PlayerPrefs.SetInt("gold."+lvl+".monster", 0);
+				PlayerPrefs.SetInt("gold."+lvl+".hasplayed", 0);
 			}
 		}
 		
@@ -78,6 +93,8 @@ public class btnResetScores : MonoBehaviour {
 		mVolOld = mVol;		
 		sfxVol = PlayerPrefs.GetInt("sfxVol",6);
 		sfxVolOld = sfxVol;
+		mSlider.Value = mVol / 10;
+		sfxSlider.Value = sfxVol / 10;
 	}
 	
 	public virtual void SaveOptions() {
