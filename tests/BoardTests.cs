@@ -142,6 +142,18 @@ public class BoardTests
 		Assert.Equal("0", Play.Text("Rainbows"));
 		Play.Do("press TimeKeeper StartGame", "wait 1");
 		Assert.NotEmpty(Play.Monsters());
+		GameObject.Find("Icecream").active = false;
+		Play.Do("wait 150");
+		Assert.Equal(2f, gm.difficultyScoreMultiplier);
+		Play.Do("press GM Restart", "wait 0.1");
+		Assert.Equal(1f, gm.difficultyScoreMultiplier);
+
+		Play.Game(4);
+		GameObject.Find("Icecream").active = false;
+		Play.Do("wait 50", "press GM Restart", "wait 0.1", "press TimeKeeper StartGame", "wait 10");
+		Assert.True(Play.Monsters().Length < 8);
+		Play.Do("wait 13");
+		Assert.False(Play.Shown("Life0"));
 	}
 
 	[Fact]

@@ -342,9 +342,11 @@ public class scrHungryMonsterGM : MonoBehaviour {
             {
                 g.SetActiveRecursively(true);
             }
+            difficultyScoreMultiplier -= wave / 10;
         }
         else
         {            
+            dt = dist / 45.0f;
             lives = 0;
             goldLives = 0;
             foreach (GameObject g in sprLives)
@@ -354,7 +356,12 @@ public class scrHungryMonsterGM : MonoBehaviour {
         }
         initialised = false;
         waveTicker = 0.0f;
+        frenzyTicker = 0.0f;
+        frenzyInit = false;
+        frenzyDeaths = 0;
+        frenzyInd = 0.0f;
         spawnTicker = 9999.0f;
+        spawnFreq = 3.0f;
 
         gameOver = false;
         wave = 1;

@@ -100,12 +100,12 @@ public class scrLeaderboardRow : MonoBehaviour
     {
         if (t == 0)
         {
-            Icecreams = d;
+            Wave = d;
         }
 
         if (t == 1)
         {
-            Wave = d;
+            Icecreams = d;
         }
     }
 	

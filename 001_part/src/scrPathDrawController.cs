@@ -87,7 +87,7 @@ public class scrPathDrawController : MonoBehaviour
 		}
 	}
 	
-	private Vector3 FindGround(Vector2 touch) {
+	private Vector3? FindGround(Vector2 touch) {
 		int layerMask = (1 << 8);
 
 		Ray ray = mainCamera.camera.ScreenPointToRay (new Vector3(touch.x, touch.y));
@@ -97,7 +97,7 @@ public class scrPathDrawController : MonoBehaviour
 			v.y += 1.0f;
 			return v;
 		}
-		return Vector3.zero;
+		return null;
 	}
 	
 	Vector3 lastPathPoint;
@@ -108,7 +108,9 @@ public class scrPathDrawController : MonoBehaviour
 	
 	private void AddPathPoint(Vector2 touch, TouchPhase phase, int finger, Transform t) {
 		RecordedTouch recTouch = new RecordedTouch();
-		recTouch.pos = FindGround(touch);
+		Vector3? ground = FindGround(touch);
+		if (ground == null) return;
+		recTouch.pos = ground.Value;
 		if (recordedTouches[finger].Count == 0 || (recTouch.pos-lastPathPoint).sqrMagnitude > 1.5f) {
 			recTouch.time = sTK.f_time;
 			recTouch.finger = finger;
@@ -288,7 +290,9 @@ public class scrPathDrawController : MonoBehaviour
 			}	
 		} else {
 			rigidbody.MovePosition(rigidbody.position + (targetDir * speed * Time.deltaTime));
-			transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation (targetDir), Time.deltaTime * smooth);
+			if (targetDir != Vector3.zero) {
+				transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation (targetDir), Time.deltaTime * smooth);
+			}
 		}
 	}
 
@@ -302,7 +306,6 @@ public class scrPathDrawController : MonoBehaviour
 	
 	void FixedUpdate() {
 		if (!sTK.b_paused) {
-			ProcessTouches();
 			if (lastFingerId != -1) {
 				MoveAlongPath(lastFingerId);
 			}
@@ -315,6 +318,10 @@ public class scrPathDrawController : MonoBehaviour
 	float lastDist = 9999999;
 	
 	void Update() {
+		if (!sTK.b_paused) {
+			tapTimeWindow -= Time.deltaTime;
+			ProcessTouches();
+		}
 	}	
  
 }

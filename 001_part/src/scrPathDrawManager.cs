@@ -215,6 +215,7 @@ public class scrPathDrawManager : MonoBehaviour
 
 	void Update() {
 		if (!sTK.b_paused) {
+			tapTimeWindow -= Time.deltaTime;
 			ProcessTouches();
 		}
 	}	

@@ -84,7 +84,7 @@ public class scrPathDrawManagerOld : MonoBehaviour
 		}
 	}
 	
-	private Vector3 FindGround(Vector2 touch) {
+	private Vector3? FindGround(Vector2 touch) {
 		int layerMask = (1 << 8);
 
 		Ray ray = mainCamera.camera.ScreenPointToRay (new Vector3(touch.x, touch.y));
@@ -94,7 +94,7 @@ public class scrPathDrawManagerOld : MonoBehaviour
 			v.y += 1.0f;
 			return v;
 		}
-		return Vector3.zero;
+		return null;
 	}
 	
 	Vector3 lastPathPoint;
@@ -105,7 +105,9 @@ public class scrPathDrawManagerOld : MonoBehaviour
 	
 	private void AddPathPoint(Vector2 touch, TouchPhase phase, int finger) {
 		PdmRecordedTouch recTouch = new PdmRecordedTouch();
-		recTouch.pos = FindGround(touch);
+		Vector3? ground = FindGround(touch);
+		if (ground == null) return;
+		recTouch.pos = ground.Value;
 		if (recordedTouches[finger].Count == 0 || (recTouch.pos-lastPathPoint).sqrMagnitude > 1.5f) {
 			recTouch.time = sTK.f_time;
 			recTouch.finger = finger;
@@ -259,7 +261,7 @@ public class scrPathDrawManagerOld : MonoBehaviour
 				else if (phase == TouchPhase.Canceled) {
 					if (latchedTouches[fingerId] == 1) {//addPath
 						FinishPath(fingerId);
-					} else if (latchedTouches[fingerId] == 3) { //watchPath
+					} else if (latchedTouches[fingerId] >= 3) { //watchPath, watchAveragePath
 						latchedRecv[fingerId].FinishPath(fingerId);
 					}
 					latchedTouches[fingerId] = 0;  //done
@@ -278,6 +280,7 @@ public class scrPathDrawManagerOld : MonoBehaviour
 	
 	void Update() {
 		if (!sTK.b_paused) {
+			tapTimeWindow -= Time.deltaTime;
 			ProcessTouches();
 		}
 	}	

@@ -108,7 +108,7 @@ public class scrPathDrawReceiverOld : MonoBehaviour {
 		}
 	}
 	
-	Vector3 FindGround(Vector2 touch) {
+	Vector3? FindGround(Vector2 touch) {
 		// Only layer 8 counts as ground for this ray.
 		int layerMask = 1 << 8;
 		Ray ray = mainCamera.camera.ScreenPointToRay(new Vector3(touch.x,touch.y));
@@ -120,8 +120,8 @@ public class scrPathDrawReceiverOld : MonoBehaviour {
 			rVal.y += 1; // a bit above the ground
 			return rVal;
 		}
-		// A miss returns the world origin, and callers get no other signal of it.
-		return Vector3.zero;
+		// A miss returns null, and no point is recorded for it.
+		return null;
 	}
 	
 	// this is an ave for smth that doesn't move too much
@@ -142,7 +142,9 @@ public class scrPathDrawReceiverOld : MonoBehaviour {
 	
 	public void AddPathPoint(Vector2 touch, TouchPhase phase, int finger) {
 		RecordedTouch rt = new RecordedTouch();
-		rt.pos = FindGround(touch);
+		Vector3? ground = FindGround(touch);
+		if (ground == null) return;
+		rt.pos = ground.Value;
 		// The first point is always kept. Later points within about 1.22 units (squared distance
 		// 1.5) of the last kept point are dropped.
 		if(recordedTouches.Count == 0 || (rt.pos - lastPathPoint).sqrMagnitude > 1.5f ) {
@@ -210,8 +212,10 @@ public class scrPathDrawReceiverOld : MonoBehaviour {
 			// With no path, the object keeps heading in the last direction.
 			rigidbody.MovePosition(rigidbody.position + targetDir*speed*sTK.f_deltaTime);
 			// make smooth rotation in the direction we are moving
-			transform.rotation = Quaternion.Slerp(transform.rotation, 
+			if(targetDir != Vector3.zero) {
+				transform.rotation = Quaternion.Slerp(transform.rotation, 
 							Quaternion.LookRotation(targetDir), sTK.f_deltaTime*smooth);
+			}
 		}
 	}
 	
