@@ -103,7 +103,7 @@ public class scrHungryMonsterGM : MonoBehaviour {
     private int bonus_rainbow = 	  5;
     private int bonus_shakeBake =     6;
     private int bonus_sixPack =       7;
-    private int bonus_spring =        8;
+    private int bonus_anvil =         8;
     private int bonus_vacuum =        9;
     private int trophy_doubleRainbow =  10;
     private int trophy_tripleRainbow =  11;
@@ -1201,7 +1201,7 @@ public class scrHungryMonsterGM : MonoBehaviour {
 
     public void DoBonusAnvil()
     {
-        IncrementAndCheckAchievement(bonus_spring);
+        IncrementAndCheckAchievement(bonus_anvil);
         GameObject[] monsters = GameObject.FindGameObjectsWithTag("Monster");        
 
         int score = 0;

@@ -69,29 +69,29 @@ public class scrPathDrawManager : MonoBehaviour
 				if (t) {
 					if (smbHover != t) {
 						if (smbHover) {
-							PackedSprite[] oldp2 = smbHover.gameObject.GetComponentsInChildren<PackedSprite>(true);
-							foreach (PackedSprite p in oldp2) {
+							PackedSprite[] oldSprites = smbHover.gameObject.GetComponentsInChildren<PackedSprite>(true);
+							foreach (PackedSprite p in oldSprites) {
 								p.renderer.material.color = new Color(0.5f, 0.5f, 0.5f);																	
 							}
 						}
 						smbHover = t as scrMonsterBehaviour;
-						PackedSprite[] newp2 = hit.transform.gameObject.GetComponentsInChildren<PackedSprite>(true);
-						foreach (PackedSprite p in newp2) {
+						PackedSprite[] newSprites = hit.transform.gameObject.GetComponentsInChildren<PackedSprite>(true);
+						foreach (PackedSprite p in newSprites) {
 							p.renderer.material.color = new Color(0.65f, 0.65f, 0.65f);																
 						}
 					}
 				} else {
 					if (smbHover) {
-						PackedSprite[] oldp2 = smbHover.gameObject.GetComponentsInChildren<PackedSprite>(true);
-						foreach (PackedSprite p in oldp2) {
+						PackedSprite[] oldSprites = smbHover.gameObject.GetComponentsInChildren<PackedSprite>(true);
+						foreach (PackedSprite p in oldSprites) {
 							p.renderer.material.color = new Color(0.5f, 0.5f, 0.5f);
 						}
 						smbHover = null;
 					}
 				}
 			} else if (smbHover) {
-				PackedSprite[] oldp2 = smbHover.gameObject.GetComponentsInChildren<PackedSprite>(true);
-				foreach (PackedSprite p in oldp2) {
+				PackedSprite[] oldSprites = smbHover.gameObject.GetComponentsInChildren<PackedSprite>(true);
+				foreach (PackedSprite p in oldSprites) {
 					p.renderer.material.color = new Color(0.5f, 0.5f, 0.5f);
 				}
 				smbHover = null;

@@ -33,8 +33,8 @@ public class scrStartupAnimator : MonoBehaviour {
 				i++;
 			}
 			
-			foreach(scrPanelControl i2 in children) {
-				i2.DoPanelControl();
+			foreach(scrPanelControl c in children) {
+				c.DoPanelControl();
 			}
 			
 			Destroy(this.gameObject);

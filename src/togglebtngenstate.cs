@@ -4,7 +4,7 @@ using UnityEngine;
 public class togglebtngenstate : MonoBehaviour {
 	
 	private UIStateToggleBtn tgl;
-	private scrAudioSequencer lmm;
+	private scrAudioSequencer sMusic;
 	private GameObject asq;
 	
 	public string audioPref;
@@ -13,7 +13,7 @@ public class togglebtngenstate : MonoBehaviour {
 		tgl = GetComponent("UIStateToggleBtn") as UIStateToggleBtn;
 		asq = GameObject.Find("Persistent");
 		if (asq != null) {
-			lmm = asq.GetComponent("scrAudioSequencer") as scrAudioSequencer;
+			sMusic = asq.GetComponent("scrAudioSequencer") as scrAudioSequencer;
 		}
 	}
 	
@@ -26,9 +26,9 @@ public class togglebtngenstate : MonoBehaviour {
 		if (audioPref == "bgmMute") {
 			if (asq != null) {
 				if (PlayerPrefs.GetInt("bgmMute",0) == 0) {
-					lmm.PlayThemeMusic();
+					sMusic.PlayThemeMusic();
 				} else {
-					lmm.Stop();
+					sMusic.Stop();
 				}
 			}
 		}
