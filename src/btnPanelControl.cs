@@ -18,7 +18,6 @@ public class btnPanelControl : MonoBehaviour {
 			o.Dismiss();
 		}
 		
-		ctr = 0;
 		foreach (UIPanelManager o in bringin) {
 			o.BringIn(panels[ctr]);
 			ctr++;

@@ -33,15 +33,15 @@ public class btnResetScores : MonoBehaviour {
 		PlayerPrefs.SetInt("resumeLevel",-1);
 		PlayerPrefs.SetInt("freePlay",0);
 		
-		levelNames = levels.text.Split(">"[0]);
+		levelNames = levels.text.Split('>');
 		
 		foreach (string levelGroup in levelNames) {
 			string[] tmpLvlNames;
 	
-			tmpLvlNames = levelGroup.Split(":"[0]);
+			tmpLvlNames = levelGroup.Split(':');
 			
 			foreach (string levelName in tmpLvlNames) {
-				var lvl = (levelName.Split("_"[0])[0]);
+				var lvl = levelName.Split('_')[0];
 				PlayerPrefs.SetFloat(lvl+"_time", 1000);
 				PlayerPrefs.SetInt(lvl+"_moves", 1000);
 				PlayerPrefs.SetInt(lvl+"_spins", 1000);

@@ -254,7 +254,7 @@ public class scrHungryMonsterGM : MonoBehaviour {
 
     private void DropRandomBonus()
     {
-        int nBonus = Mathf.FloorToInt(Random.Range(0, ((((float)(bonus_totalWeights))*1.5f)-0.01f)));
+        int nBonus = Mathf.FloorToInt(Random.Range(0, bonus_totalWeights * 1.5f - 0.01f));
 
         int runningTotal = 0;
         int j = 0;
@@ -371,9 +371,6 @@ public class scrHungryMonsterGM : MonoBehaviour {
 
         waitForNoMonsters = false;
 
-        rainbow = false;
-        rainbowLength = 0.0f;
-
         endingRainbow = false;
 
         specialLength = 0.0f;
@@ -422,7 +419,7 @@ public class scrHungryMonsterGM : MonoBehaviour {
         st.Text = t;
         st.color = c;
         st.characterSize = s;
-        floater.gameObject.SetActiveRecursively(true);
+        floater.SetActiveRecursively(true);
     }
 
     private void SpawnMessageFloater(string t, Color c, float s = 1.0f)
@@ -432,7 +429,7 @@ public class scrHungryMonsterGM : MonoBehaviour {
         st.Text = t;
         st.color = c;
         st.characterSize = s;
-        floater.gameObject.SetActiveRecursively(true);
+        floater.SetActiveRecursively(true);
     }
 
     public void AddPoints(int p, int r)
@@ -443,8 +440,8 @@ public class scrHungryMonsterGM : MonoBehaviour {
 
     private int CalcMonsterPoints(int pts)
     {
-        int retVal = (int)((difficultyScoreMultiplier * (pts * specialMultiplier * rainbowMultiplier)
-                                    * (pts * specialMultiplier * rainbowMultiplier)));
+        int retVal = (int)(difficultyScoreMultiplier * (pts * specialMultiplier * rainbowMultiplier)
+                                    * (pts * specialMultiplier * rainbowMultiplier));
         if (pts > sBoard.i_maxMultiplier)
         {
             sBoard.i_maxMultiplier = pts;
@@ -459,8 +456,7 @@ public class scrHungryMonsterGM : MonoBehaviour {
 
     private int CalcPoints(int pts)
     {
-        int retVal = (int)((difficultyScoreMultiplier * pts*specialMultiplier * rainbowMultiplier));
-        return retVal;
+        return (int)(difficultyScoreMultiplier * pts*specialMultiplier * rainbowMultiplier);
     }
 
     public void MonsterGotIcecream()
@@ -637,7 +633,7 @@ public class scrHungryMonsterGM : MonoBehaviour {
                 if (rainbowProgress == 0)
                 {
                     rainbowMultiplierMax++;
-                    rainbowAttemptStart = (index);
+                    rainbowAttemptStart = index;
                 }
                 else if (rainbowProgress == 3 && rainbowMultiplierCurr + 1 == rainbowMultiplierMax)
                 {
@@ -686,7 +682,7 @@ public class scrHungryMonsterGM : MonoBehaviour {
                         int mm = rainbowMultiplierCurr;
                         ResetRainbowFlags();
                         rainbowMultiplierMax = mm;
-                        rainbowAttemptStart = (index);
+                        rainbowAttemptStart = index;
                     }
                 }
             }

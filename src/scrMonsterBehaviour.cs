@@ -228,7 +228,7 @@ public class scrMonsterBehaviour : MonoBehaviour
 				else if (anvilOffset > 2)
 				{
 					(anvil.GetComponent("PackedSprite") as PackedSprite).Delete();
-					Destroy(anvil.gameObject);
+					Destroy(anvil);
 					DestroyMe();	
 				}
 				else if (anvilOffset > 1.5f)

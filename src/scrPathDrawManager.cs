@@ -74,7 +74,7 @@ public class scrPathDrawManager : MonoBehaviour
 								p.renderer.material.color = new Color(0.5f, 0.5f, 0.5f);																	
 							}
 						}
-						smbHover = t as scrMonsterBehaviour;
+						smbHover = t;
 						PackedSprite[] newSprites = hit.transform.gameObject.GetComponentsInChildren<PackedSprite>(true);
 						foreach (PackedSprite p in newSprites) {
 							p.renderer.material.color = new Color(0.65f, 0.65f, 0.65f);																

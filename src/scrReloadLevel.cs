@@ -10,8 +10,6 @@ public class scrReloadLevel : MonoBehaviour {
 			EtceteraBinding.showActivityView();
 		}
 		
-		scrAudioSequencer asMusic = FindObjectOfType(typeof(scrAudioSequencer)) as scrAudioSequencer;
-		
 		Application.LoadLevel(Application.loadedLevel);
 	}
 }
